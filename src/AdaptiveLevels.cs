@@ -1,12 +1,5 @@
 using UnityEngine;
 
-public enum AdaptiveStatus
-{
-    None,
-    Increase,
-    Decrease
-}
-
 /// <summary>
 /// Singleton that holds no state itself; every counter lives in PlayerPrefs, so the values survive
 /// restarts and any number of instances would share them.

@@ -85,9 +85,9 @@ public class Blocks : MonoBehaviour
     {
         if (canRotate && _transform != null)
         {
-            // CONTINUE rotates at the fixed speed. Every other type uses speedValue, which is
+            // FULL_ROTATE_WITHOUT_STOP rotates at the fixed speed. Every other type uses speedValue, which is
             // written only by the tween sequence.
-            if (movementType == MovementType.CONTINUE)
+            if (movementType == MovementType.FULL_ROTATE_WITHOUT_STOP)
                 _transform.eulerAngles += new Vector3(0, 0, speed * Time.deltaTime);
             else
                 _transform.eulerAngles += new Vector3(0, 0, speedValue * Time.deltaTime);

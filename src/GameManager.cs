@@ -643,7 +643,7 @@ public class GameManager : MonoBehaviour {
 		// The adaptive system is fed the one-based obstacle level index, so the current level must
 		// not be incremented before this call.
 		AdaptiveStatus adaptiveStatus = AdaptiveLevels.Instance.LevelSuccess(getObstacleNormalLevelExactIndex() + 1);
-		if (adaptiveStatus == AdaptiveStatus.NoChange) {
+		if (adaptiveStatus == AdaptiveStatus.None) {
 			Debug.Log("aynı seviyede oynamaya devam etsin");
 		} 
 		else if (adaptiveStatus == AdaptiveStatus.Increase) {

@@ -34,8 +34,25 @@ public class LevelManager : MonoBehaviour
         instance = this;
     }
 
+    /// <summary>
+    /// Builds every level system: system 0 from the old stages (getLevelInfo's -1, which endless
+    /// mode chains), then the designed system, then nineteen generated systems, each a little
+    /// harder than the last, so that every id in GameManager's adaptive list has a system of its own.
+    /// </summary>
     void Start()
     {
+        easyStageList = easyStages.stages;
+        mediumStageList = mediumStages.stages;
+        hardStageList = hardStages.stages;
+
+        SetupOldLevels(0, oldStages.stages.Count - 1);
+        addNewLevelSystem();
+
+        StageHardness[] risingHardness = { StageHardness.A, StageHardness.AB, StageHardness.B, StageHardness.ABC, StageHardness.AC, StageHardness.BC, StageHardness.C };
+        for (int i = 0; i < 19; i++)
+        {
+            SetupNewLevel(risingHardness[i / 3], risingHardness[(i + 1) / 3], risingHardness[(i + 2) / 3]);
+        }
     }
     /// <summary>
     /// Builds one 100-level system: levels 0-7 are two random easy stages, levels 8-99 get two or

@@ -44,7 +44,7 @@ public class MarketItem : MonoBehaviour
         lockState = _lockState;
         if (lockState == LockState.locked)
         {
-            if (unlockType == UnlockType.coin)
+            if (unlockType == UnlockType.withCoin)
             {
                 buyLayerBtn.SetActive(true);
                 costTxt.text = cost.ToString();

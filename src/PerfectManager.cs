@@ -162,12 +162,6 @@ public class PerfectManager : MonoBehaviour
     }
 }
 
-public enum PerfectType
-{
-    FREEZE,
-    FAST_SHOOTING
-}
-
 /// <summary>
 /// Rotation stops, the particle flies 0.25 s, obstacles fill for 0.3 s, stopPerfect runs 0.9 s
 /// after arrival, de-fill takes 1 s, then rotation resumes.

@@ -23,9 +23,9 @@ public class RateUsManager : MonoBehaviour {
     {
         gameOverCount = 0;
         // Counts app launches across sessions; it is written here but not read in this class.
-        GAME_OPEN_COUNT = PlayerPrefs.GetInt("GAME_OPEN_COUNT", 0);
+        GAME_OPEN_COUNT = PlayerPrefs.GetInt("RATE_US_GAME_OPEN_COUNT", 0);
         GAME_OPEN_COUNT++;
-        PlayerPrefs.SetInt("GAME_OPEN_COUNT", GAME_OPEN_COUNT);
+        PlayerPrefs.SetInt("RATE_US_GAME_OPEN_COUNT", GAME_OPEN_COUNT);
     }
 
     public void showRateUs()

@@ -1,0 +1,561 @@
+// Stand-in for Unity's UnityEngine maths types (not Unity): a plain stand-in holding Vector2, Vector3,
+// Quaternion, Matrix4x4, Color, Color32, Mathf and Random, with only what the game scripts, the
+// example host and the tests use. Rotations follow Unity's conventions (Euler order Z, then X, then Y).
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    public struct Vector2
+    {
+        public float x;
+        public float y;
+
+        public Vector2(float x, float y)
+        {
+            this.x = x;
+            this.y = y;
+        }
+
+        public static Vector2 zero => new Vector2(0f, 0f);
+        public static Vector2 one => new Vector2(1f, 1f);
+
+        public float magnitude => (float)Math.Sqrt((double)x * x + (double)y * y);
+
+        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
+        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
+        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
+        public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
+        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
+        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
+        public static bool operator ==(Vector2 a, Vector2 b) => (a - b).magnitude < 1e-5f;
+        public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
+
+        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
+        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
+
+        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
+        public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) => new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
+
+        public override bool Equals(object other) => other is Vector2 v && x == v.x && y == v.y;
+        public override int GetHashCode() => HashCode.Combine(x, y);
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
+    }
+
+    public struct Vector3
+    {
+        public float x;
+        public float y;
+        public float z;
+
+        public Vector3(float x, float y, float z)
+        {
+            this.x = x;
+            this.y = y;
+            this.z = z;
+        }
+
+        public Vector3(float x, float y)
+        {
+            this.x = x;
+            this.y = y;
+            z = 0f;
+        }
+
+        public static Vector3 zero => new Vector3(0f, 0f, 0f);
+        public static Vector3 one => new Vector3(1f, 1f, 1f);
+        public static Vector3 up => new Vector3(0f, 1f, 0f);
+        public static Vector3 down => new Vector3(0f, -1f, 0f);
+        public static Vector3 forward => new Vector3(0f, 0f, 1f);
+        public static Vector3 back => new Vector3(0f, 0f, -1f);
+        public static Vector3 right => new Vector3(1f, 0f, 0f);
+        public static Vector3 left => new Vector3(-1f, 0f, 0f);
+
+        public float sqrMagnitude => x * x + y * y + z * z;
+        public float magnitude => (float)Math.Sqrt((double)x * x + (double)y * y + (double)z * z);
+
+        public Vector3 normalized
+        {
+            get
+            {
+                float m = magnitude;
+                return m > 1e-5f ? this / m : zero;
+            }
+        }
+
+        public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+        public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
+        public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
+        public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
+        public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
+        public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
+        public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
+
+        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
+        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
+        public static Vector3 Cross(Vector3 a, Vector3 b) =>
+            new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+        public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
+        public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) =>
+            new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
+
+        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
+        {
+            Vector3 d = target - current;
+            float dist = d.magnitude;
+            if (dist <= maxDistanceDelta || dist == 0f)
+            {
+                return target;
+            }
+            return current + d / dist * maxDistanceDelta;
+        }
+
+        public override bool Equals(object other) => other is Vector3 v && x == v.x && y == v.y && z == v.z;
+        public override int GetHashCode() => HashCode.Combine(x, y, z);
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
+    }
+
+    public struct Quaternion
+    {
+        public float x;
+        public float y;
+        public float z;
+        public float w;
+
+        public Quaternion(float x, float y, float z, float w)
+        {
+            this.x = x;
+            this.y = y;
+            this.z = z;
+            this.w = w;
+        }
+
+        public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
+
+        /// <summary>Rotation about Z, then X, then Y (q = qY * qX * qZ), angles in degrees.</summary>
+        public static Quaternion Euler(float x, float y, float z)
+        {
+            double hx = x * Math.PI / 360.0, hy = y * Math.PI / 360.0, hz = z * Math.PI / 360.0;
+            double sx = Math.Sin(hx), cx = Math.Cos(hx);
+            double sy = Math.Sin(hy), cy = Math.Cos(hy);
+            double sz = Math.Sin(hz), cz = Math.Cos(hz);
+            // qY * qX
+            double ax = cy * sx, ay = sy * cx, az = -sy * sx, aw = cy * cx;
+            // (qY * qX) * qZ, with qZ = (0, 0, sz, cz)
+            double rx = ax * cz + ay * sz;
+            double ry = ay * cz - ax * sz;
+            double rz = aw * sz + az * cz;
+            double rw = aw * cz - az * sz;
+            return new Quaternion((float)rx, (float)ry, (float)rz, (float)rw);
+        }
+
+        public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
+
+        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        {
+            Vector3 n = axis.normalized;
+            double h = angle * Math.PI / 360.0;
+            double s = Math.Sin(h);
+            return new Quaternion((float)(n.x * s), (float)(n.y * s), (float)(n.z * s), (float)Math.Cos(h));
+        }
+
+        /// <summary>The inverse of Euler: degrees, each in [0, 360).</summary>
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                double qx = x, qy = y, qz = z, qw = w;
+                double n = Math.Sqrt(qx * qx + qy * qy + qz * qz + qw * qw);
+                if (n < 1e-12)
+                {
+                    return Vector3.zero;
+                }
+                qx /= n; qy /= n; qz /= n; qw /= n;
+                double m00 = 1 - 2 * (qy * qy + qz * qz);
+                double m02 = 2 * (qx * qz + qw * qy);
+                double m10 = 2 * (qx * qy + qw * qz);
+                double m11 = 1 - 2 * (qx * qx + qz * qz);
+                double m12 = 2 * (qy * qz - qw * qx);
+                double m20 = 2 * (qx * qz - qw * qy);
+                double m22 = 1 - 2 * (qx * qx + qy * qy);
+                double ex, ey, ez;
+                if (m12 < 0.999999 && m12 > -0.999999)
+                {
+                    ex = Math.Asin(-m12);
+                    ey = Math.Atan2(m02, m22);
+                    ez = Math.Atan2(m10, m11);
+                }
+                else
+                {
+                    ex = m12 <= -0.999999 ? Math.PI / 2 : -Math.PI / 2;
+                    ey = Math.Atan2(-m20, m00);
+                    ez = 0;
+                }
+                return new Vector3(WrapDegrees(ex), WrapDegrees(ey), WrapDegrees(ez));
+            }
+        }
+
+        static float WrapDegrees(double radians)
+        {
+            double d = radians * 180.0 / Math.PI;
+            d %= 360.0;
+            if (d < 0)
+            {
+                d += 360.0;
+            }
+            float f = (float)d;
+            return f >= 360f ? 0f : f;
+        }
+
+        public static Quaternion operator *(Quaternion a, Quaternion b)
+        {
+            double ax = a.x, ay = a.y, az = a.z, aw = a.w;
+            double bx = b.x, by = b.y, bz = b.z, bw = b.w;
+            return new Quaternion(
+                (float)(aw * bx + ax * bw + ay * bz - az * by),
+                (float)(aw * by + ay * bw + az * bx - ax * bz),
+                (float)(aw * bz + az * bw + ax * by - ay * bx),
+                (float)(aw * bw - ax * bx - ay * by - az * bz));
+        }
+
+        public static Vector3 operator *(Quaternion q, Vector3 v)
+        {
+            double qx = q.x, qy = q.y, qz = q.z, qw = q.w;
+            // t = 2 * cross(q.xyz, v); v' = v + w * t + cross(q.xyz, t)
+            double tx = 2 * (qy * v.z - qz * v.y);
+            double ty = 2 * (qz * v.x - qx * v.z);
+            double tz = 2 * (qx * v.y - qy * v.x);
+            return new Vector3(
+                (float)(v.x + qw * tx + (qy * tz - qz * ty)),
+                (float)(v.y + qw * ty + (qz * tx - qx * tz)),
+                (float)(v.z + qw * tz + (qx * ty - qy * tx)));
+        }
+
+        public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
+        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
+
+        public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+
+        public static Quaternion Inverse(Quaternion q)
+        {
+            float n = Dot(q, q);
+            if (n < 1e-12f)
+            {
+                return identity;
+            }
+            return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
+        }
+
+        public static float Angle(Quaternion a, Quaternion b)
+        {
+            double d = Math.Min(Math.Abs((double)Dot(a, b)), 1.0);
+            return d > 0.999999 ? 0f : (float)(Math.Acos(d) * 2.0 * 180.0 / Math.PI);
+        }
+
+        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
+
+        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
+        {
+            double ax = a.x, ay = a.y, az = a.z, aw = a.w;
+            double bx = b.x, by = b.y, bz = b.z, bw = b.w;
+            double cos = ax * bx + ay * by + az * bz + aw * bw;
+            if (cos < 0)
+            {
+                cos = -cos;
+                bx = -bx; by = -by; bz = -bz; bw = -bw;
+            }
+            double k0, k1;
+            if (cos > 0.9999)
+            {
+                k0 = 1 - t;
+                k1 = t;
+            }
+            else
+            {
+                double angle = Math.Acos(Math.Min(cos, 1.0));
+                double sin = Math.Sin(angle);
+                k0 = Math.Sin((1 - t) * angle) / sin;
+                k1 = Math.Sin(t * angle) / sin;
+            }
+            double rx = ax * k0 + bx * k1, ry = ay * k0 + by * k1, rz = az * k0 + bz * k1, rw = aw * k0 + bw * k1;
+            double n = Math.Sqrt(rx * rx + ry * ry + rz * rz + rw * rw);
+            return new Quaternion((float)(rx / n), (float)(ry / n), (float)(rz / n), (float)(rw / n));
+        }
+
+        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => Slerp(a, b, t);
+
+        public override bool Equals(object other) => other is Quaternion q && x == q.x && y == q.y && z == q.z && w == q.w;
+        public override int GetHashCode() => HashCode.Combine(x, y, z, w);
+        public override string ToString() =>
+            string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
+    }
+
+    public struct Matrix4x4
+    {
+        public float m00, m01, m02, m03;
+        public float m10, m11, m12, m13;
+        public float m20, m21, m22, m23;
+        public float m30, m31, m32, m33;
+
+        public static Matrix4x4 identity
+        {
+            get
+            {
+                Matrix4x4 m = new Matrix4x4();
+                m.m00 = m.m11 = m.m22 = m.m33 = 1f;
+                return m;
+            }
+        }
+
+        public float this[int row, int column]
+        {
+            get
+            {
+                switch (row * 4 + column)
+                {
+                    case 0: return m00; case 1: return m01; case 2: return m02; case 3: return m03;
+                    case 4: return m10; case 5: return m11; case 6: return m12; case 7: return m13;
+                    case 8: return m20; case 9: return m21; case 10: return m22; case 11: return m23;
+                    case 12: return m30; case 13: return m31; case 14: return m32; case 15: return m33;
+                    default: throw new IndexOutOfRangeException();
+                }
+            }
+            set
+            {
+                switch (row * 4 + column)
+                {
+                    case 0: m00 = value; break; case 1: m01 = value; break; case 2: m02 = value; break; case 3: m03 = value; break;
+                    case 4: m10 = value; break; case 5: m11 = value; break; case 6: m12 = value; break; case 7: m13 = value; break;
+                    case 8: m20 = value; break; case 9: m21 = value; break; case 10: m22 = value; break; case 11: m23 = value; break;
+                    case 12: m30 = value; break; case 13: m31 = value; break; case 14: m32 = value; break; case 15: m33 = value; break;
+                    default: throw new IndexOutOfRangeException();
+                }
+            }
+        }
+
+        /// <summary>Translation * rotation * scale.</summary>
+        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
+        {
+            float x = q.x, y = q.y, z = q.z, w = q.w;
+            Matrix4x4 m = new Matrix4x4();
+            m.m00 = (1 - 2 * (y * y + z * z)) * s.x;
+            m.m01 = 2 * (x * y - w * z) * s.y;
+            m.m02 = 2 * (x * z + w * y) * s.z;
+            m.m10 = 2 * (x * y + w * z) * s.x;
+            m.m11 = (1 - 2 * (x * x + z * z)) * s.y;
+            m.m12 = 2 * (y * z - w * x) * s.z;
+            m.m20 = 2 * (x * z - w * y) * s.x;
+            m.m21 = 2 * (y * z + w * x) * s.y;
+            m.m22 = (1 - 2 * (x * x + y * y)) * s.z;
+            m.m03 = pos.x;
+            m.m13 = pos.y;
+            m.m23 = pos.z;
+            m.m33 = 1f;
+            return m;
+        }
+
+        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
+        {
+            Matrix4x4 r = new Matrix4x4();
+            for (int i = 0; i < 4; i++)
+            {
+                for (int j = 0; j < 4; j++)
+                {
+                    float sum = 0f;
+                    for (int k = 0; k < 4; k++)
+                    {
+                        sum += a[i, k] * b[k, j];
+                    }
+                    r[i, j] = sum;
+                }
+            }
+            return r;
+        }
+
+        public Vector3 MultiplyPoint(Vector3 p)
+        {
+            float px = m00 * p.x + m01 * p.y + m02 * p.z + m03;
+            float py = m10 * p.x + m11 * p.y + m12 * p.z + m13;
+            float pz = m20 * p.x + m21 * p.y + m22 * p.z + m23;
+            float pw = m30 * p.x + m31 * p.y + m32 * p.z + m33;
+            return new Vector3(px / pw, py / pw, pz / pw);
+        }
+
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture,
+            "{0:F5}\t{1:F5}\t{2:F5}\t{3:F5}\n{4:F5}\t{5:F5}\t{6:F5}\t{7:F5}\n{8:F5}\t{9:F5}\t{10:F5}\t{11:F5}\n{12:F5}\t{13:F5}\t{14:F5}\t{15:F5}\n",
+            m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33);
+    }
+
+    public struct Color
+    {
+        public float r;
+        public float g;
+        public float b;
+        public float a;
+
+        public Color(float r, float g, float b, float a)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
+        public Color(float r, float g, float b)
+            : this(r, g, b, 1f)
+        {
+        }
+
+        public static Color white => new Color(1f, 1f, 1f, 1f);
+        public static Color black => new Color(0f, 0f, 0f, 1f);
+        public static Color red => new Color(1f, 0f, 0f, 1f);
+        public static Color green => new Color(0f, 1f, 0f, 1f);
+        public static Color blue => new Color(0f, 0f, 1f, 1f);
+        public static Color yellow => new Color(1f, 0.921568632f, 0.0156862754f, 1f);
+        public static Color cyan => new Color(0f, 1f, 1f, 1f);
+        public static Color magenta => new Color(1f, 0f, 1f, 1f);
+        public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
+        public static Color grey => gray;
+        public static Color clear => new Color(0f, 0f, 0f, 0f);
+
+        public static Color Lerp(Color a, Color b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
+        public static Color LerpUnclamped(Color a, Color b, float t) =>
+            new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+
+        public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
+        public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
+        public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
+        public static Color operator *(Color a, float d) => new Color(a.r * d, a.g * d, a.b * d, a.a * d);
+        public static Color operator *(float d, Color a) => a * d;
+        public static Color operator /(Color a, float d) => new Color(a.r / d, a.g / d, a.b / d, a.a / d);
+
+        public static bool operator ==(Color a, Color b)
+        {
+            float dr = a.r - b.r, dg = a.g - b.g, db = a.b - b.b, da = a.a - b.a;
+            return dr * dr + dg * dg + db * db + da * da < 1e-10f;
+        }
+
+        public static bool operator !=(Color a, Color b) => !(a == b);
+
+        public override bool Equals(object other) => other is Color c && r == c.r && g == c.g && b == c.b && a == c.a;
+        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+    }
+
+    public struct Color32
+    {
+        public byte r;
+        public byte g;
+        public byte b;
+        public byte a;
+
+        public Color32(byte r, byte g, byte b, byte a)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
+        static byte ToByte(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
+
+        public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
+        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a);
+    }
+
+    public static class Mathf
+    {
+        public const float PI = (float)Math.PI;
+        public const float Deg2Rad = (float)(Math.PI / 180.0);
+        public const float Rad2Deg = (float)(180.0 / Math.PI);
+        public const float Epsilon = float.Epsilon;
+        public const float Infinity = float.PositiveInfinity;
+        public const float NegativeInfinity = float.NegativeInfinity;
+
+        public static float Abs(float f) => Math.Abs(f);
+        public static int Abs(int i) => Math.Abs(i);
+        public static float Min(float a, float b) => a < b ? a : b;
+        public static int Min(int a, int b) => a < b ? a : b;
+        public static float Max(float a, float b) => a > b ? a : b;
+        public static int Max(int a, int b) => a > b ? a : b;
+        public static float Sign(float f) => f >= 0f ? 1f : -1f;
+        public static float Sqrt(float f) => (float)Math.Sqrt(f);
+        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
+        public static float Sin(float f) => (float)Math.Sin(f);
+        public static float Cos(float f) => (float)Math.Cos(f);
+        public static float Tan(float f) => (float)Math.Tan(f);
+        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
+        public static float Floor(float f) => (float)Math.Floor(f);
+        public static float Ceil(float f) => (float)Math.Ceiling(f);
+        public static float Round(float f) => (float)Math.Round(f);
+        public static int FloorToInt(float f) => (int)Math.Floor(f);
+        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
+        public static int RoundToInt(float f) => (int)Math.Round(f);
+
+        public static float Clamp(float value, float min, float max) => value < min ? min : (value > max ? max : value);
+        public static int Clamp(int value, int min, int max) => value < min ? min : (value > max ? max : value);
+        public static float Clamp01(float value) => value < 0f ? 0f : (value > 1f ? 1f : value);
+
+        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+        public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
+        public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
+
+        public static float MoveTowards(float current, float target, float maxDelta) =>
+            Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
+
+        public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
+        public static float PingPong(float t, float length)
+        {
+            t = Repeat(t, length * 2f);
+            return length - Math.Abs(t - length);
+        }
+
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = Repeat(target - current, 360f);
+            return delta > 180f ? delta - 360f : delta;
+        }
+
+        public static bool Approximately(float a, float b) =>
+            Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
+    }
+
+    /// <summary>One generator for the whole game; seeded from the clock unless InitState is called.</summary>
+    public static class Random
+    {
+        static System.Random generator = new System.Random();
+
+        public static void InitState(int seed)
+        {
+            generator = new System.Random(seed);
+        }
+
+        internal static void ResetUnseeded()
+        {
+            generator = new System.Random();
+        }
+
+        /// <summary>min inclusive, max exclusive; returns min when max &lt;= min.</summary>
+        public static int Range(int min, int max)
+        {
+            if (max <= min)
+            {
+                return min;
+            }
+            return generator.Next(min, max);
+        }
+
+        /// <summary>Both ends inclusive.</summary>
+        public static float Range(float min, float max)
+        {
+            float r = min + (float)(generator.NextDouble() * ((double)max - min));
+            return r;
+        }
+
+        public static float value => (float)generator.NextDouble();
+    }
+}
