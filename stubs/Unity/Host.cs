@@ -736,7 +736,17 @@ namespace UnityEngine
         /// <summary>Exceptions from game code are always printed to stderr, as Unity's console shows them.</summary>
         internal static void LogException(Exception e)
         {
-            Console.Error.WriteLine(e.ToString());
+            // The stand-in's own reflection frames are left out, as Unity's console shows only the game's.
+            foreach (string line in e.ToString().Split('\n'))
+            {
+                string trimmed = line.TrimStart();
+                if (trimmed.StartsWith("at System.Reflection.", StringComparison.Ordinal)
+                    || trimmed.StartsWith("at UnityEngine.Host.", StringComparison.Ordinal))
+                {
+                    continue;
+                }
+                Console.Error.WriteLine(line.TrimEnd('\r'));
+            }
         }
     }
 }

@@ -309,31 +309,15 @@ namespace UnityEngine
             }
         }
 
-        public float this[int row, int column]
+        float[] ToArray() => new[] { m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33 };
+
+        static Matrix4x4 FromArray(float[] a) => new Matrix4x4
         {
-            get
-            {
-                switch (row * 4 + column)
-                {
-                    case 0: return m00; case 1: return m01; case 2: return m02; case 3: return m03;
-                    case 4: return m10; case 5: return m11; case 6: return m12; case 7: return m13;
-                    case 8: return m20; case 9: return m21; case 10: return m22; case 11: return m23;
-                    case 12: return m30; case 13: return m31; case 14: return m32; case 15: return m33;
-                    default: throw new IndexOutOfRangeException();
-                }
-            }
-            set
-            {
-                switch (row * 4 + column)
-                {
-                    case 0: m00 = value; break; case 1: m01 = value; break; case 2: m02 = value; break; case 3: m03 = value; break;
-                    case 4: m10 = value; break; case 5: m11 = value; break; case 6: m12 = value; break; case 7: m13 = value; break;
-                    case 8: m20 = value; break; case 9: m21 = value; break; case 10: m22 = value; break; case 11: m23 = value; break;
-                    case 12: m30 = value; break; case 13: m31 = value; break; case 14: m32 = value; break; case 15: m33 = value; break;
-                    default: throw new IndexOutOfRangeException();
-                }
-            }
-        }
+            m00 = a[0], m01 = a[1], m02 = a[2], m03 = a[3],
+            m10 = a[4], m11 = a[5], m12 = a[6], m13 = a[7],
+            m20 = a[8], m21 = a[9], m22 = a[10], m23 = a[11],
+            m30 = a[12], m31 = a[13], m32 = a[14], m33 = a[15]
+        };
 
         /// <summary>Translation * rotation * scale.</summary>
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
@@ -358,7 +342,9 @@ namespace UnityEngine
 
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
         {
-            Matrix4x4 r = new Matrix4x4();
+            float[] x = a.ToArray();
+            float[] y = b.ToArray();
+            float[] r = new float[16];
             for (int i = 0; i < 4; i++)
             {
                 for (int j = 0; j < 4; j++)
@@ -366,12 +352,12 @@ namespace UnityEngine
                     float sum = 0f;
                     for (int k = 0; k < 4; k++)
                     {
-                        sum += a[i, k] * b[k, j];
+                        sum += x[i * 4 + k] * y[k * 4 + j];
                     }
-                    r[i, j] = sum;
+                    r[i * 4 + j] = sum;
                 }
             }
-            return r;
+            return FromArray(r);
         }
 
         public Vector3 MultiplyPoint(Vector3 p)

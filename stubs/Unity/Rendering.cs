@@ -49,11 +49,11 @@ namespace UnityEngine
         public Material(Material source)
         {
             name = source.name;
-            foreach (var p in source.colors) colors[p.Key] = p.Value;
-            foreach (var p in source.floats) floats[p.Key] = p.Value;
-            foreach (var p in source.textures) textures[p.Key] = p.Value;
-            foreach (var p in source.offsets) offsets[p.Key] = p.Value;
-            foreach (var p in source.matrices) matrices[p.Key] = p.Value;
+            colors = new Dictionary<string, Color>(source.colors);
+            floats = new Dictionary<string, float>(source.floats);
+            textures = new Dictionary<string, Texture>(source.textures);
+            offsets = new Dictionary<string, Vector2>(source.offsets);
+            matrices = new Dictionary<string, Matrix4x4>(source.matrices);
         }
 
         public Color color

@@ -262,7 +262,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(flags))
                 {
-                    if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
+                    if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false))
                     {
                         continue;
                     }
@@ -313,10 +313,10 @@ namespace UnityEngine
 
         static bool IsSerializableClass(Type t) =>
             t.IsClass && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && !typeof(Object).IsAssignableFrom(t)
-            && (t.Attributes & TypeAttributes.Serializable) != 0 && !IsSystemType(t) && !t.IsGenericTypeDefinition;
+            && t.IsDefined(typeof(SerializableAttribute), false) && !IsSystemType(t) && !t.IsGenericTypeDefinition;
 
         static bool IsCustomStruct(Type t) =>
             t.IsValueType && !t.IsPrimitive && !t.IsEnum && t.Namespace != "UnityEngine"
-            && (t.Attributes & TypeAttributes.Serializable) != 0 && !IsSystemType(t);
+            && t.IsDefined(typeof(SerializableAttribute), false) && !IsSystemType(t);
     }
 }

@@ -69,7 +69,7 @@ namespace UnityEngine
 
         public Vector3 lossyScale => parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl);
 
-        /// <summary>Local point to world: position + rotation * (scale ⊙ point), up the chain.</summary>
+        /// <summary>Local point to world: position + rotation * (scale times point, per axis), up the chain.</summary>
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 p = localPos + localRot * Vector3.Scale(localScl, point);
