@@ -404,7 +404,7 @@ public class AdManager : MonoBehaviour
     // Check if rewarded is ready to show  
     public bool isRewardedReady()
     {
-        return true;
+        return _rewardedAvailable;
     }
 
     // show rewarded ad and pass in a reward action in its parameters which would be 

@@ -135,6 +135,7 @@ public class MarketItem : MonoBehaviour
             // the new balance.
             MarketManager.instance.spendCoin(cost);
             CloseAll();
+            lockState = LockState.active;
             if (marketItemType == MarketItemType.character)
             {
                 // Ids are stored wrapped as _id_ so a Contains check for _1_ does not match _12_.

@@ -8,8 +8,10 @@
 // - ShowInterstitialAd raises shown, then dismissed;
 // - ShowRewardedVideo raises shown, received-reward, closed; after the stand-in-only switch
 //   MoPubAndroid.CloseNextVideoUnrewarded is set, the next video raises shown and closed only, and
-//   the switch resets.
-// Stand-in-only members for tests: MoPubAndroid.CloseNextVideoUnrewarded, BannerShown,
+//   the switch resets;
+// - after the stand-in-only switch MoPubAndroid.ClickNextAd is set (the person taps the ad), the
+//   next ad shown also raises its clicked event, and the switch resets.
+// Stand-in-only members for tests: MoPubAndroid.CloseNextVideoUnrewarded, ClickNextAd, BannerShown,
 // InterstitialsShown, RewardedVideosShown, RewardsGranted, Reset() (also clears every
 // MoPubManager event subscription).
 
@@ -129,6 +131,16 @@ public class MoPubManager
         OnInterstitialShownEvent?.Invoke(adUnitId);
     }
 
+    internal static void RaiseInterstitialClicked(string adUnitId)
+    {
+        OnInterstitialClickedEvent?.Invoke(adUnitId);
+    }
+
+    internal static void RaiseRewardedVideoClicked(string adUnitId)
+    {
+        OnRewardedVideoClickedEvent?.Invoke(adUnitId);
+    }
+
     internal static void RaiseInterstitialDismissed(string adUnitId)
     {
         OnInterstitialDismissedEvent?.Invoke(adUnitId);
@@ -194,6 +206,9 @@ public class MoPubAndroid : MoPubBase
     /// the switch resets.</summary>
     public static bool CloseNextVideoUnrewarded;
 
+    /// <summary>Stand-in-only switch: the person taps the next ad shown, then the switch resets.</summary>
+    public static bool ClickNextAd;
+
     /// <summary>Stand-in-only record: true while a banner is up.</summary>
     public static bool BannerShown;
 
@@ -211,6 +226,7 @@ public class MoPubAndroid : MoPubBase
     public static void Reset()
     {
         CloseNextVideoUnrewarded = false;
+        ClickNextAd = false;
         BannerShown = false;
         InterstitialsShown = 0;
         RewardedVideosShown = 0;
@@ -283,6 +299,12 @@ public class MoPubAndroid : MoPubBase
         InterstitialsShown++;
         Console.WriteLine("[ads] interstitial shown");
         MoPubManager.RaiseInterstitialShown(adUnitId);
+        if (ClickNextAd)
+        {
+            ClickNextAd = false;
+            Console.WriteLine("[ads] interstitial clicked");
+            MoPubManager.RaiseInterstitialClicked(adUnitId);
+        }
         Console.WriteLine("[ads] interstitial dismissed");
         MoPubManager.RaiseInterstitialDismissed(adUnitId);
     }
@@ -303,6 +325,12 @@ public class MoPubAndroid : MoPubBase
         RewardedVideosShown++;
         Console.WriteLine("[ads] rewarded video shown");
         MoPubManager.RaiseRewardedVideoShown(adUnitId);
+        if (ClickNextAd)
+        {
+            ClickNextAd = false;
+            Console.WriteLine("[ads] rewarded video clicked");
+            MoPubManager.RaiseRewardedVideoClicked(adUnitId);
+        }
         if (unrewarded)
         {
             Console.WriteLine("[ads] rewarded video closed without reward");
