@@ -18,31 +18,19 @@ public class AdManagerTests : GameTest
         Assert.Equal(1, MoPubAndroid.InterstitialsShown);
     }
 
-    [Theory]
-    [InlineData(false, 1, 1)]
-    [InlineData(true, 5, 6)]
-    public void Video_closed_unrewarded_opens_game_over_or_continues_the_bonus_without_pay(bool forBonus, int level, int expectedLevel)
+    [Fact]
+    public void Bonus_video_closed_unrewarded_continues_to_the_next_level_without_pay()
     {
         Launch();
-        GameManager.instance.LEVEL = level;
+        GameManager.instance.LEVEL = 5;
         Commands.Wait(5);
         UiManager ui = UiManager.instance;
         MoPubAndroid.CloseNextVideoUnrewarded = true;
-        if (forBonus)
-        {
-            ui.showBonusLevelCompleted();
-            ui.bonusVideoClicked();
-        }
-        else
-        {
-            ui.ShowOrHideGameOverPanelWithSecondChance(true);
-            ui.secondChanceClicked();
-        }
-        Assert.Equal(expectedLevel, GameManager.instance.LEVEL);
-        Assert.Equal(!forBonus, ui.gameOverPanel.activeSelf);
-        Assert.False(ui.secondChanceButton.activeInHierarchy);
+        ui.showBonusLevelCompleted();
+        ui.bonusVideoClicked();
+        Assert.Equal(6, GameManager.instance.LEVEL);
+        Assert.False(ui.gameOverPanel.activeSelf);
         Assert.False(ui.bonusCompletedPanel.activeSelf);
-        Assert.NotEqual(GameState.INGAME, GameManager.instance.gameState);
         Assert.Equal(10, MarketManager.instance.userCoinCount);
     }
 

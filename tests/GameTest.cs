@@ -41,6 +41,23 @@ public abstract class GameTest : IDisposable
         Launch();
     }
 
+    /// <summary>What the stand-ins print while the action runs (sounds, vibration, opened URLs).</summary>
+    protected static string Capture(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
     public void Dispose()
     {
         Host.Reset();

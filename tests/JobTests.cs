@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Example;
 using UnityEngine;
@@ -59,22 +58,6 @@ public class JobTests : GameTest
         WaitFor(() => !ObstacleInFront());
         WaitFor(ObstacleInFront);
         Commands.Hold(0.5f);
-    }
-
-    static string Capture(Action action)
-    {
-        TextWriter console = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return output.ToString();
     }
 
     static int ActiveParts(Blocks ring) => ring.transform.Cast<Transform>().Count(p => p.gameObject.activeSelf);
