@@ -85,8 +85,8 @@ public class Blocks : MonoBehaviour
     {
         if (canRotate && _transform != null)
         {
-            // FULL_ROTATE_WITHOUT_STOP rotates at the fixed speed. Every other type uses speedValue, which is
-            // written only by the tween sequence.
+            // FULL_ROTATE_WITHOUT_STOP rotates at the fixed speed. Every other type uses speedValue,
+            // which is written only by the tween sequence.
             if (movementType == MovementType.FULL_ROTATE_WITHOUT_STOP)
                 _transform.eulerAngles += new Vector3(0, 0, speed * Time.deltaTime);
             else

@@ -48,7 +48,8 @@ public class LevelManager : MonoBehaviour
         SetupOldLevels(0, oldStages.stages.Count - 1);
         addNewLevelSystem();
 
-        StageHardness[] risingHardness = { StageHardness.A, StageHardness.AB, StageHardness.B, StageHardness.ABC, StageHardness.AC, StageHardness.BC, StageHardness.C };
+        StageHardness[] risingHardness = { StageHardness.A, StageHardness.AB, StageHardness.B, StageHardness.ABC,
+            StageHardness.AC, StageHardness.BC, StageHardness.C };
         for (int i = 0; i < 19; i++)
         {
             SetupNewLevel(risingHardness[i / 3], risingHardness[(i + 1) / 3], risingHardness[(i + 2) / 3]);

@@ -34,7 +34,6 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset,
         Linear,
         InSine,
         OutSine,
@@ -44,21 +43,16 @@ namespace DG.Tweening
         InOutQuad
     }
 
-    /// <summary>Incremental is treated as Restart.</summary>
     public enum LoopType
     {
         Restart,
-        Yoyo,
-        Incremental
+        Yoyo
     }
 
     /// <summary>Every mode is treated as Fast (shortest path).</summary>
     public enum RotateMode
     {
-        Fast,
-        FastBeyond360,
-        WorldAxisAdd,
-        LocalAxisAdd
+        Fast
     }
 
     public static class DOTween
@@ -66,23 +60,6 @@ namespace DG.Tweening
         static readonly List<Tween> tweens = new List<Tween>();
 
         internal static System.Random shakeRandom = new System.Random(1234);
-
-        /// <summary>Stand-in-only: the number of live tweens (sequences count once, not their elements).</summary>
-        public static int ActiveTweenCount
-        {
-            get
-            {
-                int count = 0;
-                foreach (Tween t in tweens)
-                {
-                    if (t.active)
-                    {
-                        count++;
-                    }
-                }
-                return count;
-            }
-        }
 
         /// <summary>Tweens a float from startValue to endValue, handing each value to setter.</summary>
         public static Tweener To(DOSetter<float> setter, float startValue, float endValue, float duration)

@@ -21,13 +21,7 @@ public class MoPubBase
 {
     public enum AdPosition
     {
-        TopLeft,
-        TopCenter,
-        TopRight,
-        Centered,
-        BottomLeft,
-        BottomCenter,
-        BottomRight
+        BottomCenter
     }
 
     public static class Consent
@@ -35,9 +29,6 @@ public class MoPubBase
         public enum Status
         {
             Unknown,
-            Denied,
-            DoNotTrack,
-            PotentialWhitelist,
             Consented
         }
     }
@@ -57,13 +48,7 @@ public class MoPubBase
 
     public enum AdvancedBidder
     {
-        AdColony,
-        AdMob,
-        AppLovin,
-        Facebook,
-        Tapjoy,
-        Unity,
-        Vungle
+        Facebook
     }
 
     public class SdkConfiguration

@@ -21,34 +21,22 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType
     {
-        Consumable,
-        NonConsumable,
-        Subscription
+        NonConsumable
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
+        Complete
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
         ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown
+        PaymentDeclined
     }
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
     }
 
     public class ProductDefinition
@@ -87,11 +75,6 @@ namespace UnityEngine.Purchasing
         internal ProductCollection(List<Product> products)
         {
             this.products = products;
-        }
-
-        public Product[] all
-        {
-            get { return products.ToArray(); }
         }
 
         /// <summary>The product with this general id, or null.</summary>
@@ -142,8 +125,6 @@ namespace UnityEngine.Purchasing
     public interface IStoreListener
     {
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-
-        void OnInitializeFailed(InitializationFailureReason error);
 
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
 

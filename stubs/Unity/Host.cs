@@ -17,11 +17,8 @@ namespace UnityEngine
         internal static int frames;
 
         public static float deltaTime => delta;
-        public static float unscaledDeltaTime => delta;
         public static float time => (float)now;
-        public static float unscaledTime => (float)now;
         public static float realtimeSinceStartup => (float)realNow;
-        public static int frameCount => frames;
         public static float fixedDeltaTime => 0.02f;
     }
 
@@ -510,25 +507,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in coroutines)
-            {
-                if (ReferenceEquals(co.owner, owner) && ReferenceEquals(co.routine, routine))
-                {
-                    co.done = true;
-                }
-            }
-        }
-
-        internal static void StopCoroutine(Coroutine co)
-        {
-            if (co != null)
-            {
-                co.done = true;
-            }
-        }
-
         /// <summary>Runs the coroutine up to its next yield and files it under what it waits for.</summary>
         static void Step(Coroutine co)
         {
@@ -642,18 +620,10 @@ namespace UnityEngine
             invocations.Add(new Invocation { owner = owner, methodName = methodName, due = Time.now + delay, order = ++invocationOrder });
         }
 
-        internal static void CancelInvoke(MonoBehaviour owner, string methodName)
-        {
-            invocations.RemoveAll(i => ReferenceEquals(i.owner, owner) && (methodName == null || i.methodName == methodName));
-        }
-
         static void CancelInvokes(Component c)
         {
             invocations.RemoveAll(i => ReferenceEquals(i.owner, c));
         }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName) =>
-            invocations.Exists(i => ReferenceEquals(i.owner, owner) && i.methodName == methodName);
 
         static void RunInvokes()
         {

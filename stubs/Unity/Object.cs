@@ -34,8 +34,6 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) => !(a == b);
 
-        public static implicit operator bool(Object o) => !IsNull(o);
-
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name + " (" + GetType().FullName + ")";
@@ -50,8 +48,6 @@ namespace UnityEngine
         {
         }
 
-        public static Object Instantiate(Object original) => Serialization.Instantiate(original);
-
         public static T Instantiate<T>(T original) where T : Object => (T)Serialization.Instantiate(original);
     }
 
@@ -60,11 +56,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         readonly Transform ownTransform;
         bool active = true;
-
-        public GameObject()
-            : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -139,18 +130,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-            {
-                if (!c.destroyed && type.IsInstanceOfType(c))
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
     }
 
     public class Component : Object
@@ -182,7 +161,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => owner.GetComponent<T>();
-        public Component GetComponent(Type type) => owner.GetComponent(type);
 
         internal virtual bool IsEnabledForMessages => true;
     }
@@ -221,19 +199,7 @@ namespace UnityEngine
 
         public void StopCoroutine(string methodName) => Host.StopCoroutines(this, methodName);
 
-        public void StopCoroutine(IEnumerator routine) => Host.StopCoroutine(this, routine);
-
-        public void StopCoroutine(Coroutine routine) => Host.StopCoroutine(routine);
-
-        public void StopAllCoroutines() => Host.StopCoroutines(this, null);
-
         public void Invoke(string methodName, float time) => Host.Invoke(this, methodName, time);
-
-        public void CancelInvoke() => Host.CancelInvoke(this, null);
-
-        public void CancelInvoke(string methodName) => Host.CancelInvoke(this, methodName);
-
-        public bool IsInvoking(string methodName) => Host.IsInvoking(this, methodName);
     }
 
     public class ScriptableObject : Object
@@ -307,32 +273,16 @@ namespace UnityEngine
     {
         public string fileName { get; set; }
         public string menuName { get; set; }
-        public int order { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0;
-        public Type m_Type1;
-        public Type m_Type2;
 
         public RequireComponent(Type requiredComponent)
         {
             m_Type0 = requiredComponent;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
         }
     }
 }

@@ -12,39 +12,20 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        Delete = 127,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
-        Mouse0 = 323,
-        Mouse1 = 324,
-        Mouse2 = 325
+        Backspace = 8
     }
 
     public enum NetworkReachability
     {
         NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
         ReachableViaLocalAreaNetwork = 2
     }
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
         OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        Android = 11
     }
 
     /// <summary>Mouse button 0 (the touch) and key releases, as set by the host for the next frame.</summary>
@@ -189,19 +170,8 @@ namespace UnityEngine
         }
 
         public static void Log(object message) => Write(string.Empty, message);
-        public static void Log(object message, Object context) => Write(string.Empty, message);
         public static void LogWarning(object message) => Write("Warning: ", message);
-        public static void LogWarning(object message, Object context) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
-        public static void LogError(object message, Object context) => Write("Error: ", message);
-
-        public static void LogException(Exception exception)
-        {
-            if (unityLogger.logEnabled)
-            {
-                Console.Error.WriteLine(exception.ToString());
-            }
-        }
     }
 
     /// <summary>
@@ -275,16 +245,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) =>
             store.ints.TryGetValue(key, out int v) ? v : defaultValue;
 
-        public static void SetFloat(string key, float value)
-        {
-            Remove(key);
-            store.floats[key] = value;
-            Save();
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            store.floats.TryGetValue(key, out float v) ? v : defaultValue;
-
         public static void SetString(string key, string value)
         {
             Remove(key);
@@ -294,21 +254,6 @@ namespace UnityEngine
 
         public static string GetString(string key, string defaultValue = "") =>
             store.strings.TryGetValue(key, out string v) ? v : defaultValue;
-
-        public static bool HasKey(string key) =>
-            store.ints.ContainsKey(key) || store.floats.ContainsKey(key) || store.strings.ContainsKey(key);
-
-        public static void DeleteKey(string key)
-        {
-            Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            store = new Store();
-            Save();
-        }
 
         public static void Save()
         {

@@ -68,12 +68,6 @@ namespace UnityEngine
             set => SetTexture("_MainTex", value);
         }
 
-        public Vector2 mainTextureOffset
-        {
-            get => GetTextureOffset("_MainTex");
-            set => SetTextureOffset("_MainTex", value);
-        }
-
         public bool HasProperty(string name) =>
             colors.ContainsKey(name) || floats.ContainsKey(name) || textures.ContainsKey(name)
             || offsets.ContainsKey(name) || matrices.ContainsKey(name);
@@ -83,9 +77,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) => floats[name] = value;
         public float GetFloat(string name) => floats.TryGetValue(name, out float f) ? f : 0f;
-
-        public void SetInt(string name, int value) => floats[name] = value;
-        public int GetInt(string name) => (int)GetFloat(name);
 
         public void SetTexture(string name, Texture value) => textures[name] = value;
         public Texture GetTexture(string name) => textures.TryGetValue(name, out Texture t) ? t : null;
@@ -107,16 +98,7 @@ namespace UnityEngine
         [SerializeField]
         Material[] m_Materials = new Material[0];
 
-        [SerializeField]
-        bool m_Enabled = true;
-
         readonly HashSet<Material> ownInstances = new HashSet<Material>();
-
-        public bool enabled
-        {
-            get => m_Enabled;
-            set => m_Enabled = value;
-        }
 
         public Material sharedMaterial
         {
@@ -182,7 +164,7 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>Play/Stop only set a flag (with the child particle systems by default).</summary>
+    /// <summary>Play only sets a flag (with the child particle systems by default).</summary>
     public sealed class ParticleSystem : Component
     {
         [SerializeField]
@@ -201,10 +183,6 @@ namespace UnityEngine
         public void Play() => Play(true);
 
         public void Play(bool withChildren) => SetPlaying(true, withChildren);
-
-        public void Stop() => Stop(true);
-
-        public void Stop(bool withChildren) => SetPlaying(false, withChildren);
 
         void SetPlaying(bool value, bool withChildren)
         {
@@ -237,16 +215,6 @@ namespace UnityEngine
 
         string playing;
 
-        public AnimationClip clip
-        {
-            get => m_Animation;
-            set => m_Animation = value;
-        }
-
-        public bool isPlaying => playing != null;
-
-        public bool IsPlaying(string name) => playing != null && playing == name;
-
         /// <summary>Plays the default clip (its name, or "" when no clip is set).</summary>
         public bool Play()
         {
@@ -263,14 +231,6 @@ namespace UnityEngine
         public void Stop()
         {
             playing = null;
-        }
-
-        public void Stop(string name)
-        {
-            if (playing == name)
-            {
-                playing = null;
-            }
         }
     }
 
@@ -320,18 +280,6 @@ namespace UnityEngine
         bool m_UseGravity = true;
 
         public Vector3 velocity { get; set; }
-
-        public float mass
-        {
-            get => m_Mass;
-            set => m_Mass = value;
-        }
-
-        public bool useGravity
-        {
-            get => m_UseGravity;
-            set => m_UseGravity = value;
-        }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {

@@ -1,35 +1,14 @@
 // Stand-in for Unity's UnityEngine.Events and UnityEngine.UI (not Unity): a plain stand-in for
 // UnityEvent, Graphic, Image, Text, Selectable, Button, Toggle, InputField, Dropdown, Slider and
-// VertexHelper. Nothing is drawn; the host clicks a button with button.onClick.Invoke().
+// VertexHelper. Nothing is drawn.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
     public delegate void UnityAction<T0>(T0 arg0);
 
     /// <summary>Listeners added at run time; like Unity, they are not copied by Instantiate.</summary>
-    [Serializable]
-    public class UnityEvent
-    {
-        [NonSerialized]
-        List<UnityAction> calls = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
-
-        public void Invoke()
-        {
-            foreach (UnityAction call in calls.ToArray())
-            {
-                call();
-            }
-        }
-    }
-
     [Serializable]
     public class UnityEvent<T0>
     {
@@ -37,8 +16,6 @@ namespace UnityEngine.Events
         List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
 
         public void Invoke(T0 arg0)
         {
@@ -70,9 +47,6 @@ namespace UnityEngine.UI
         [SerializeField]
         Color m_Color = Color.white;
 
-        [SerializeField]
-        bool m_RaycastTarget = true;
-
         public virtual Color color
         {
             get => m_Color;
@@ -85,12 +59,6 @@ namespace UnityEngine.UI
                 m_Color = value;
                 SetVerticesDirty();
             }
-        }
-
-        public virtual bool raycastTarget
-        {
-            get => m_RaycastTarget;
-            set => m_RaycastTarget = value;
         }
 
         public virtual void SetMaterialDirty()
@@ -160,16 +128,7 @@ namespace UnityEngine.UI
     public class Selectable : MonoBehaviour
     {
         [SerializeField]
-        bool m_Interactable = true;
-
-        [SerializeField]
         Graphic m_TargetGraphic;
-
-        public bool interactable
-        {
-            get => m_Interactable;
-            set => m_Interactable = value;
-        }
 
         /// <summary>Falls back to the Graphic on the same object, as Unity's Selectable does on Awake.</summary>
         public Graphic targetGraphic
@@ -194,19 +153,6 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
-
-        [SerializeField]
-        ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get => m_OnClick;
-            set => m_OnClick = value;
-        }
     }
 
     /// <summary>Setting isOn to a new value fires onValueChanged.</summary>
@@ -234,11 +180,6 @@ namespace UnityEngine.UI
                 m_IsOn = value;
                 onValueChanged.Invoke(value);
             }
-        }
-
-        public void SetIsOnWithoutNotify(bool value)
-        {
-            m_IsOn = value;
         }
     }
 
@@ -287,14 +228,9 @@ namespace UnityEngine.UI
                 m_OnValueChanged.Invoke(value);
             }
         }
-
-        public void SetValueWithoutNotify(int input)
-        {
-            m_Value = input;
-        }
     }
 
-    /// <summary>Value clamped to minValue..maxValue (0..1 by default); a change fires onValueChanged.</summary>
+    /// <summary>Value clamped to the slider's range (0..1); a change fires its value-changed event.</summary>
     public class Slider : Selectable
     {
         [Serializable]
@@ -314,24 +250,6 @@ namespace UnityEngine.UI
         [SerializeField]
         SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public float minValue
-        {
-            get => m_MinValue;
-            set => m_MinValue = value;
-        }
-
-        public float maxValue
-        {
-            get => m_MaxValue;
-            set => m_MaxValue = value;
-        }
-
-        public SliderEvent onValueChanged
-        {
-            get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
-        }
-
         public float value
         {
             get => m_Value;
@@ -345,11 +263,6 @@ namespace UnityEngine.UI
                 m_Value = v;
                 m_OnValueChanged.Invoke(v);
             }
-        }
-
-        public void SetValueWithoutNotify(float input)
-        {
-            m_Value = Mathf.Clamp(input, m_MinValue, m_MaxValue);
         }
     }
 }
