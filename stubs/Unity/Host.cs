@@ -78,13 +78,7 @@ namespace UnityEngine
                 RunStarts();
 
                 phase = Phase.Update;
-                foreach (Component c in AllComponents())
-                {
-                    if (Runs(c))
-                    {
-                        CallMessage(c, "Update");
-                    }
-                }
+                CallOnRunning("Update");
 
                 phase = Phase.Coroutines;
                 RunCoroutines(false);
@@ -112,13 +106,7 @@ namespace UnityEngine
                 }
 
                 phase = Phase.LateUpdate;
-                foreach (Component c in AllComponents())
-                {
-                    if (Runs(c))
-                    {
-                        CallMessage(c, "LateUpdate");
-                    }
-                }
+                CallOnRunning("LateUpdate");
 
                 phase = Phase.EndOfFrame;
                 RunCoroutines(true);
@@ -136,6 +124,18 @@ namespace UnityEngine
         /// Calls the named message method (public or private; one parameter taking the argument, else
         /// none) on every component of every live object that has it, e.g. Send("OnApplicationPause", true).
         /// </summary>
+        /// <summary>Sends a per-frame message to every enabled component of an active object.</summary>
+        static void CallOnRunning(string message)
+        {
+            foreach (Component c in AllComponents())
+            {
+                if (Runs(c))
+                {
+                    CallMessage(c, message);
+                }
+            }
+        }
+
         public static void Send(string message, object argument)
         {
             foreach (Component c in AllComponents())
