@@ -153,12 +153,13 @@ namespace Example
 
         /// <summary>
         /// "Type" or "Type#n" (n counts from 0 in scene order): the scene's component of that type, or
-        /// null with the type for its static members.
+        /// null with the type for its static members. Only the global namespace's types are looked up,
+        /// where the game's own classes are; the stand-ins' namespaces stay out of reach.
         /// </summary>
         static object Resolve(string spec, out Type type)
         {
             string[] parts = spec.Split('#');
-            type = typeof(GameManager).Assembly.GetTypes().Where(t => t.Name == parts[0]).OrderBy(t => t.Namespace != null).First();
+            type = typeof(GameManager).Assembly.GetTypes().Where(t => t.Name == parts[0] && t.Namespace == null).First();
             Type wanted = type;
             int index = parts.Length > 1 ? int.Parse(parts[1]) : 0;
             return Scene.Components.Where(c => c != null && wanted.IsInstanceOfType(c)).ElementAtOrDefault(index);

@@ -83,7 +83,7 @@ namespace Example
             GameObject playerGo = Obj("Player", null, new Vector3(0, 1, 0));
             Player player = Add<Player>(playerGo);
             player.ballPrefab = ballPrefabs[0];
-            player.cameraContainer = Obj("CameraContainer", null, new Vector3(0, 3, -3)).transform;
+            player.cameraContainer = Obj("CameraContainer", null, playerGo.transform.position).transform;
             player.cameraContainer.localEulerAngles = new Vector3(270, 0, 0);
             player.particleSystem = Particles("confetti", null);
             List<GameObject> characterModels = new List<GameObject>();
@@ -195,8 +195,7 @@ namespace Example
             for (int i = 0; i < RoadCosts.Length; i++)
             {
                 MarketItem item = ShopItem("road" + i, market.transform, i, RoadCosts[i]);
-                // Road 0 has no material of its own: the level theme's road shows.
-                item.roadMaterial = i == 0 ? null : Mat("shopRoad" + i, new Color(0.2f * i, 0.3f, 0.8f));
+                item.roadMaterial = Mat("shopRoad" + i, new Color(0.2f * i, 0.3f, 0.8f));
                 market.marketItemsRoads.Add(item);
             }
 

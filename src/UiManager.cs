@@ -67,7 +67,13 @@ public class UiManager : MonoBehaviour {
 		bonusText.gameObject.SetActive(false);
 	}
 
+	/// <summary>
+	/// Called as every level loads: the level bar shows the new level, and the start screen comes
+	/// back, as at launch, to wait for the tap.
+	/// </summary>
 	public void updateLevelText() {
+		startPanel.SetActive(true);
+		gamePanel.SetActive(false);
 		currentLevelText.text = string.Empty + GameManager.instance.LEVEL;
 		nextLevelText.text = string.Empty + (GameManager.instance.LEVEL + 1);
 	}

@@ -87,7 +87,7 @@ public class JobTests : GameTest
         Assert.Same(theme.ic2Material, Stage.innerCircle.transform.GetChild(1).GetComponent<MeshRenderer>().sharedMaterial);
         Assert.Equal(theme.backgroundMeta.gradientTopColor, colors.backgroundMaterial.GetColor("_GradientTopColor"));
         Assert.Equal(theme.backgroundMeta.gradientBottomColor, colors.backgroundMaterial.GetColor("_GradientBottomColor"));
-        Assert.Same(theme.roadMaterial, colors.roadRenderer.sharedMaterial);
+        Assert.Same(MarketManager.instance.marketItemsRoads[0].roadMaterial, colors.roadRenderer.sharedMaterial);
     }
 
     [Fact]
@@ -132,6 +132,7 @@ public class JobTests : GameTest
         Assert.Equal(1, MoPubAndroid.InterstitialsShown);
         Run("wait 4");
         Assert.Equal(GameState.READY_FOR_SHOOT, Game.gameState);
+        Assert.True(UiManager.instance.startPanel.activeSelf);
         Assert.Equal("LEVEL 2", Game.levelText.text);
         Relaunch();
         Run("wait 5");
@@ -229,7 +230,7 @@ public class JobTests : GameTest
         Assert.Same(theme.levelTexture, stage.mapLevelImitatorMaterial.mainTexture);
         Assert.Same(theme.obstacleMaterial, stage.halka.GetComponent<MeshRenderer>().sharedMaterial);
         Assert.Equal(theme.backgroundMeta.gradientTopColor, ColorManager.instance.backgroundMaterial.GetColor("_GradientTopColor"));
-        Assert.Same(theme.roadMaterial, ColorManager.instance.roadRenderer.sharedMaterial);
+        Assert.Same(MarketManager.instance.marketItemsRoads[0].roadMaterial, ColorManager.instance.roadRenderer.sharedMaterial);
     }
 
     [Fact]
@@ -350,6 +351,9 @@ public class JobTests : GameTest
         Assert.True(market.marketButtonMarker.activeSelf);
         Run("click MarketItem#4.BuyWithCoin");
         Assert.Same(road.roadMaterial, ColorManager.instance.roadRenderer.sharedMaterial);
+        Run("click MarketItem#3.SelectRoad");
+        Assert.Same(market.marketItemsRoads[0].roadMaterial, ColorManager.instance.roadRenderer.sharedMaterial);
+        Run("click MarketItem#4.SelectRoad");
         Relaunch();
         Run("wait 5");
         Assert.Same(MarketManager.instance.marketItemsCharacters[1], MarketManager.instance.selectedCharacter);
