@@ -349,6 +349,8 @@ public class AdManager : MonoBehaviour
     void OnRewardedVideoFailedToPlayEvent(string adUnitId, string error)
     {
         rewardedOpened = false;
+        _rewardedAvailable = false;
+        RequestRewarded();
 
 
     }

@@ -75,8 +75,9 @@ public class BlockController : MonoBehaviour
                 innerCircle = tempInnerCircleSkin;
             }
 
-            // Map mode does not record the skin in the cache, so the next call instantiates a
-            // fresh copy unless index is 0.
+            // Map mode does not record the skin in the cache and clears the cached index, so the
+            // next call destroys this copy and instantiates a fresh one unless index is 0.
+            tempInnerCircleSkinIndex = -2;
             innerCircle.SetTransformPositionAndScaleAfterInstantiate(true, this);
         }
         else
@@ -223,9 +224,7 @@ public class BlockController : MonoBehaviour
                 {
                     bonusCircle.transform.GetChild(i).gameObject.SetActive(true);
 
-                    // This walks the inner circle's child at the same index, not the bonus ring's,
-                    // so the inner circle needs at least as many children.
-                    foreach (Transform child in innerCircle.transform.GetChild(i))
+                    foreach (Transform child in bonusCircle.transform.GetChild(i))
                     {
                         child.gameObject.SetActive(true);
 

@@ -29,10 +29,10 @@ public class GlassBreaker : MonoBehaviour {
 				material = GameManager.instance.getCurrentBlockController().mapLevelMaterial;
 			}
 		}
-		else {
+		else if (blocks != null) {
 			// Outside bonus and map levels, the material alternates with the parity of the
-			// remaining life. In bonus or map mode with no current controller, material stays
-			// null.
+			// remaining life. With no blocks, or in bonus or map mode with no current controller,
+			// material stays null.
 			material =
 				blocks.remainingLife % 2 == 0 ? ColorManager.instance.getIcMaterial() : ColorManager.instance.getIc2Material();
 		}

@@ -49,8 +49,10 @@ public class PBall : MonoBehaviour
 
     private void OnDisable()
     {
-        // A reused ball then starts only with the force from GiveForce.
+        // A reused ball then starts only with the force from GiveForce, and no Kill left from
+        // this flight returns it early.
         this._rigidbody.velocity = Vector3.zero;
+        base.CancelInvoke("Kill");
     }
 
     private void Update()
@@ -73,6 +75,7 @@ public class PBall : MonoBehaviour
                 if (this.bounceCount >= 5)
                 {
                     PBallPool.instance.aBallDestroyed(this);
+                    return;
                 }
                 // Lifted just above the 0.25 threshold so this landing is not counted again next
                 // frame.

@@ -480,11 +480,11 @@ public class SettingsManager : MonoBehaviour {
 				}
 			}
 			else if(dropDownMaterial.value == 5){
-				if(customDisMaterial.HasProperty("_RimColor")){
-					customDisMaterial.SetColor("_RimColor",colorPicker.CurrentColor);
+				if(customOrtaMaterial.HasProperty("_RimColor")){
+					customOrtaMaterial.SetColor("_RimColor",colorPicker.CurrentColor);
 				}
 				else{
-					customDisMaterial.SetColor("_FillRimColor",colorPicker.CurrentColor);
+					customOrtaMaterial.SetColor("_FillRimColor",colorPicker.CurrentColor);
 				}
 			}
 

@@ -430,6 +430,10 @@ public class JobTests : GameTest
             "set SettingsManager.colorPicker.CurrentColor 0,1,0", "click SettingsManager.colorChangedForCurrentSelection");
         Assert.Same(settings.customIcMaterial, Stage.innerCircle.transform.GetChild(0).GetComponent<MeshRenderer>().sharedMaterial);
         Assert.Equal(Color.green, settings.customIcMaterial.GetColor("_FillColor"));
+        Run("set SettingsManager.dropDownMaterial.value 5", "click SettingsManager.currentSelectionChanged",
+            "set SettingsManager.colorPicker.CurrentColor 0,0,1", "click SettingsManager.colorChangedForCurrentSelection");
+        Assert.Equal(Color.blue, settings.customOrtaMaterial.GetColor("_RimColor"));
+        Assert.NotEqual(Color.blue, settings.customDisMaterial.GetColor("_RimColor"));
         Run("set SettingsManager.customBgToggle.isOn true", "click SettingsManager.customBgToggled",
             "set SettingsManager.colorPicker.CurrentColor 1,0,0", "click SettingsManager.colorChangedForCurrentSelection");
         Assert.Equal(Color.red, ColorManager.instance.backgroundMaterial.GetColor("_GradientTopColor"));

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Example;
+using UnityEngine;
 using Xunit;
 
 public class PoolTests : GameTest
@@ -25,6 +27,25 @@ public class PoolTests : GameTest
                 Check(size, PaintBallPool.instance.getABall, PaintBallPool.instance.aBallDestroyed, PaintBallPool.instance.inactiveBallList, PaintBallPool.instance.activeBallList);
                 break;
         }
+    }
+
+    [Fact]
+    public void A_force_ball_returned_early_and_reused_keeps_its_new_lifetime()
+    {
+        LaunchToReady();
+        PBallPool pool = PBallPool.instance;
+        PBall ball = pool.getABall();
+        ball.GiveForce(new Vector3(1, 0.3f, 0), Vector3.zero, 3);
+        Commands.Wait(1.5f);
+        Assert.False(ball.gameObject.activeSelf);
+        for (int i = 0; i < 35; i++)
+        {
+            pool.getABall();
+        }
+        Assert.Same(ball, pool.getABall());
+        ball.GiveForce(new Vector3(0, 100, 0), Vector3.zero, 3);
+        Commands.Wait(2);
+        Assert.True(ball.gameObject.activeSelf);
     }
 
     static void Check<T>(int size, Func<T> get, Action<T> give, List<T> inactive, List<T> active) where T : class

@@ -625,6 +625,11 @@ namespace UnityEngine
             invocations.RemoveAll(i => ReferenceEquals(i.owner, c));
         }
 
+        internal static void CancelInvoke(MonoBehaviour owner, string methodName)
+        {
+            invocations.RemoveAll(i => ReferenceEquals(i.owner, owner) && i.methodName == methodName);
+        }
+
         static void RunInvokes()
         {
             List<Invocation> due = invocations.FindAll(i => i.due <= Time.now + TimeSlack);

@@ -200,6 +200,8 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) => Host.StopCoroutines(this, methodName);
 
         public void Invoke(string methodName, float time) => Host.Invoke(this, methodName, time);
+
+        public void CancelInvoke(string methodName) => Host.CancelInvoke(this, methodName);
     }
 
     public class ScriptableObject : Object
