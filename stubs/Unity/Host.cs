@@ -620,14 +620,10 @@ namespace UnityEngine
             invocations.Add(new Invocation { owner = owner, methodName = methodName, due = Time.now + delay, order = ++invocationOrder });
         }
 
-        static void CancelInvokes(Component c)
+        /// <summary>Cancels the component's pending invocations, or only those of methodName.</summary>
+        internal static void CancelInvokes(Component c, string methodName = null)
         {
-            invocations.RemoveAll(i => ReferenceEquals(i.owner, c));
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string methodName)
-        {
-            invocations.RemoveAll(i => ReferenceEquals(i.owner, owner) && i.methodName == methodName);
+            invocations.RemoveAll(i => ReferenceEquals(i.owner, c) && (methodName == null || i.methodName == methodName));
         }
 
         static void RunInvokes()

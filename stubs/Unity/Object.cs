@@ -201,7 +201,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => Host.Invoke(this, methodName, time);
 
-        public void CancelInvoke(string methodName) => Host.CancelInvoke(this, methodName);
+        public void CancelInvoke(string methodName) => Host.CancelInvokes(this, methodName);
     }
 
     public class ScriptableObject : Object
