@@ -19,6 +19,8 @@ public class ColorPropertyChange : MonoBehaviour
 		if (colorValues == null || colorValues.Length < 2)
 		{
 			Debug.Log ("Need to setup colorValues array in inspector");
+			enabled = false;
+			return;
 		}
 
 		// The index wraps around, so with three colours the order runs 0 to 1, 1 to 2, then 2 back

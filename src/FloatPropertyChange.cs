@@ -19,6 +19,8 @@ public class FloatPropertyChange : MonoBehaviour
 		if (floatValues == null || floatValues.Length < 2)
 		{
 			Debug.Log ("Need to setup floatValues array in inspector");
+			enabled = false;
+			return;
 		}
 
 		// The modulo wraps the last entry back to the first.
