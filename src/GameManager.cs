@@ -1,8 +1,24 @@
+using Facebook.Unity;
+using System;
+
+using Assets.AutoComplete.Scripts;
+
+using DG.Tweening;
+using Firebase.RemoteConfig;
+using P2T;
+using Security;
+using Stores;
+
+using UnityEngine;
+using UnityEngine.Analytics;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+using static MapManager;
+
+using Random = UnityEngine.Random;
 using System.Collections;
 using System.Collections.Generic;
-using DG.Tweening;
-using UnityEngine;
-using UnityEngine.UI;
 
 public class GameManager : MonoBehaviour {
 	public static GameManager instance;
