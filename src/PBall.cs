@@ -12,10 +12,6 @@ public class PBall : MonoBehaviour
     private int bounceCount;
     private bool willKill;
 
-    public PBall()
-    {
-    }
-
     private void Awake()
     {
         this._rigidbody = base.GetComponent<Rigidbody>();
@@ -63,7 +59,7 @@ public class PBall : MonoBehaviour
             return;
         }
         Vector3 position = base.transform.position;
-        if ((double)position.y <= 0.25)
+        if (position.y <= 0.25f)
         {
             if (position.x > 0.12f || position.x < -0.12f)
             {
@@ -86,8 +82,8 @@ public class PBall : MonoBehaviour
                 {
                     // The integer Range(1, 3) yields 1 or 2, so the 0.75–1.25 sideways push goes
                     // left or right with even odds.
-                    int num = UnityEngine.Random.Range(1, 3);
-                    if (num == 1)
+                    int side = UnityEngine.Random.Range(1, 3);
+                    if (side == 1)
                     {
                         this.bounceForce = new Vector3(UnityEngine.Random.Range(0.75f, 1.25f), 0f, 0f);
                     }

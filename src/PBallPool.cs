@@ -15,10 +15,6 @@ public class PBallPool : MonoBehaviour
     public static PBallPool instance;
     public List<GameObject> ballPrefabs;
 
-    public PBallPool()
-    {
-    }
-
     private void Awake()
     {
         instance = this;
@@ -54,11 +50,11 @@ public class PBallPool : MonoBehaviour
     {
         for (int i = 0; i < this.MAX_NUMBER_OF_BALL; i++)
         {
-            GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.ballPrefab);
-            gameObject.transform.position = new Vector3(9999f, 9999f, 0f);
-            gameObject.SetActive(false);
-            PBall component = gameObject.GetComponent<PBall>();
-            this.inactiveBallList.Add(component);
+            GameObject ballObject = UnityEngine.Object.Instantiate(this.ballPrefab);
+            ballObject.transform.position = new Vector3(9999f, 9999f, 0f);
+            ballObject.SetActive(false);
+            PBall pball = ballObject.GetComponent<PBall>();
+            this.inactiveBallList.Add(pball);
         }
     }
 
@@ -74,13 +70,13 @@ public class PBallPool : MonoBehaviour
             return pball;
         }
         // No free ball: an extra one is created and kept, so the pool grows past 36.
-        GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.ballPrefab);
-        gameObject.transform.position = new Vector3(9999f, 9999f, 0f);
-        gameObject.SetActive(false);
-        PBall component = gameObject.GetComponent<PBall>();
-        this.activeBallList.Add(component);
-        component.gameObject.SetActive(true);
-        return component;
+        GameObject ballObject = UnityEngine.Object.Instantiate(this.ballPrefab);
+        ballObject.transform.position = new Vector3(9999f, 9999f, 0f);
+        ballObject.SetActive(false);
+        PBall newBall = ballObject.GetComponent<PBall>();
+        this.activeBallList.Add(newBall);
+        newBall.gameObject.SetActive(true);
+        return newBall;
     }
 
     public void aBallDestroyed(PBall b)
@@ -96,11 +92,11 @@ public class PBallPool : MonoBehaviour
 
     public void deActiveAllBalls()
     {
-        int num = 0;
+        int safety = 0;
         // Each pass returns index 0; 99 bounds the passes made in one call.
-        while (this.activeBallList.Count > 0 && num < 99)
+        while (this.activeBallList.Count > 0 && safety < 99)
         {
-            num++;
+            safety++;
             this.aBallDestroyed(this.activeBallList[0]);
         }
     }

@@ -14,10 +14,6 @@ public class PaintBallPool : MonoBehaviour
     private int MAX_NUMBER_OF_BALL = 10;
     public static PaintBallPool instance;
 
-    public PaintBallPool()
-    {
-    }
-
     private void Awake()
     {
         // Static access point for other scripts; the last instance to wake replaces it.
@@ -51,14 +47,14 @@ public class PaintBallPool : MonoBehaviour
     {
         for (int i = 0; i < this.MAX_NUMBER_OF_BALL; i++)
         {
-            GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.ballPrefab);
+            GameObject ballObject = UnityEngine.Object.Instantiate(this.ballPrefab);
             // Parked far away and inactive until a caller places and enables it.
-            gameObject.transform.position = new Vector3(9999f, 9999f, 0f);
-            gameObject.SetActive(false);
-            Ball component = gameObject.GetComponent<Ball>();
-            component.isMarked = false;
-            component.setNormal();
-            this.inactiveBallList.Add(component);
+            ballObject.transform.position = new Vector3(9999f, 9999f, 0f);
+            ballObject.SetActive(false);
+            Ball ball = ballObject.GetComponent<Ball>();
+            ball.isMarked = false;
+            ball.setNormal();
+            this.inactiveBallList.Add(ball);
         }
     }
 
@@ -77,14 +73,14 @@ public class PaintBallPool : MonoBehaviour
         }
         
         Debug.Log("buraya gelmesiiiiiiiiiiiiiiiiiiiiiin");
-        GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.ballPrefab);
-        gameObject.transform.position = new Vector3(9999f, 9999f, 0f);
-        gameObject.SetActive(false);
-        Ball component = gameObject.GetComponent<Ball>();
-        component.isMarked = false;
-        component.setNormal();
-        this.activeBallList.Add(component);
-        return component;
+        GameObject ballObject = UnityEngine.Object.Instantiate(this.ballPrefab);
+        ballObject.transform.position = new Vector3(9999f, 9999f, 0f);
+        ballObject.SetActive(false);
+        Ball newBall = ballObject.GetComponent<Ball>();
+        newBall.isMarked = false;
+        newBall.setNormal();
+        this.activeBallList.Add(newBall);
+        return newBall;
     }
 
     public void aBallDestroyed(Ball b)
@@ -101,11 +97,11 @@ public class PaintBallPool : MonoBehaviour
 
     public void deActiveAllBalls()
     {
-        int num = 0;
+        int safety = 0;
         // Each pass returns the ball at index 0; 99 bounds the passes made in one call.
-        while (this.activeBallList.Count > 0 && num < 99)
+        while (this.activeBallList.Count > 0 && safety < 99)
         {
-            num++;
+            safety++;
             this.aBallDestroyed(this.activeBallList[0]);
         }
     }

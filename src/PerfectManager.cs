@@ -20,10 +20,6 @@ public class PerfectManager : MonoBehaviour
     public ParticleSystem frozenParticleSystem;
     private IPerfectMode perfectMode;
 
-    public PerfectManager()
-    {
-    }
-
     private void Awake()
     {
         instance = this;
