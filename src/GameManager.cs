@@ -192,8 +192,7 @@ public class GameManager : MonoBehaviour {
 
 		if (getCurrentBlockController() != null && getCurrentBlockController().gameObject.activeInHierarchy) {
 			if (isInBonusMode()) {
-				Blocks bonusCircle = getCurrentBlockController().bonusCircle;
-				bonusCircle.MyUpdate();
+				getCurrentBlockController().bonusCircle.MyUpdate();
 			}
 			else {
 				getCurrentBlockController().outerCircle.MyUpdate();
@@ -207,9 +206,7 @@ public class GameManager : MonoBehaviour {
 			if (isInBonusMode()) {
 				Blocks outer = getCurrentBlockController().bonusCircle;
 			
-				float   newangle  = outer.transform.localEulerAngles.z;
 				float   move      = outer.speed * dt;
-				newangle += move;
 
 				float enMinAci = 999;
 				int enMinAciIndex = 0;
@@ -252,7 +249,6 @@ public class GameManager : MonoBehaviour {
 				// segments are ignored.
 				if (!PerfectManager.instance.canPlayerBeKilled()) {
 					Blocks inner = getCurrentBlockController().innerCircle;
-					bool   inCw  = getCurrentBlockController().innerCircle.isCw;
 					//any block destroy
 					inner.aPartIsDestroyed(ball, ball.transform.position.y, null, true);
 					CreateFakeBallForGoForward(ball.transform.position);
@@ -262,20 +258,16 @@ public class GameManager : MonoBehaviour {
 				Blocks innermost = getCurrentBlockController().innerCircle;
 				Blocks outer     = getCurrentBlockController().outerCircle;
 				
-				float   newangle = outer.transform.localEulerAngles.z;
 				float   move     = outer.speed * dt;
-				newangle += move;
 
 				float enMinAci   = 999;
 				int   enMinAciIndex = 0;
 				float enAci = 0;
-				int   count = 0;
 				// The normal-mode window is narrower, 8 degrees. The loop stops at the first
 				// active segment inside it, so the closest-segment tracking has no effect here.
 				for (int i = outer.transform.childCount - 1; i >= 0; i--) {
 					Transform child = outer.transform.GetChild(i);
 					if (child.gameObject.activeInHierarchy) {
-						count++;
 						float val = child.transform.eulerAngles.z + move;
 						val = (val + 360) % 360;
 						if (val <= 8 || val >= 352) {
@@ -858,8 +850,7 @@ public class GameManager : MonoBehaviour {
 	public void doGenerationForEndlessSystem() {
 		if (blockControllerList.Count < 100) {
 			for (int i = 0; i < 97; i++) {
-				BlockController blockController = null;
-				blockController = Instantiate(blockControllPrefab_WithObstacles).GetComponent<BlockController>();
+				BlockController blockController = Instantiate(blockControllPrefab_WithObstacles).GetComponent<BlockController>();
 				blockController.gameObject.SetActive(false);
 				blockControllerList.Add(blockController);
 			}
