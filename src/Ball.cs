@@ -66,13 +66,13 @@ public class Ball : MonoBehaviour
         {
             return;
         }
-        float z_difference = GameManager.instance.getCurrentBlockController().explosionPosition.position.z;
-        float remainingDiff = z_difference - p1.z;
+        float explosionZ = GameManager.instance.getCurrentBlockController().explosionPosition.position.z;
+        float remainingDiff = explosionZ - p1.z;
 
 
         // Balls move along z at 15 units per second. When this step would reach or pass the
         // explosion z, the ball is resolved this frame and returned to its pool.
-        if (toMove.z >= z_difference)
+        if (toMove.z >= explosionZ)
         {
             // This simplifies to remainingDiff / 15, the time left before the ball reaches the
             // block plane. For example, 0.3 units remaining gives 0.02 s.

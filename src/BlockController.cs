@@ -61,14 +61,13 @@ public class BlockController : MonoBehaviour
             else if (tempInnerCircleSkin == null)
             {
                 // Index is at least 1 here, so index - 1 always stays within blockSkinsPrefabs.
-                GameObject objTemp = Instantiate(blockSkinsPrefabs[index - 1]);
-                objTemp.transform.SetParent(transform);
+                GameObject skinObject = Instantiate(blockSkinsPrefabs[index - 1]);
+                skinObject.transform.SetParent(transform);
                 // Same orientation that arrangeBlocks later applies to the inner circle in normal
                 // mode.
-                objTemp.transform.localEulerAngles = new Vector3(180, 0, -90);
+                skinObject.transform.localEulerAngles = new Vector3(180, 0, -90);
 
-                Blocks temp = objTemp.GetComponent<Blocks>();
-                innerCircle = temp;
+                innerCircle = skinObject.GetComponent<Blocks>();
             }
             else
             {
@@ -88,12 +87,11 @@ public class BlockController : MonoBehaviour
             }
             else if(tempInnerCircleSkin == null)
             {
-                GameObject objTemp = Instantiate(blockSkinsPrefabs[index - 1]);
-                objTemp.transform.SetParent(transform);
-                objTemp.transform.localEulerAngles = new Vector3(180, 0, -90);
+                GameObject skinObject = Instantiate(blockSkinsPrefabs[index - 1]);
+                skinObject.transform.SetParent(transform);
+                skinObject.transform.localEulerAngles = new Vector3(180, 0, -90);
 
-                Blocks temp = objTemp.GetComponent<Blocks>();
-                innerCircle = temp;
+                innerCircle = skinObject.GetComponent<Blocks>();
             }
             else
             {
@@ -167,10 +165,10 @@ public class BlockController : MonoBehaviour
 
         foreach (Transform child in outerCircle.transform)
         {
-            TimeFillForOuterObstacles temp = child.GetComponent<TimeFillForOuterObstacles>();
-            if (temp != null)
+            TimeFillForOuterObstacles timeFill = child.GetComponent<TimeFillForOuterObstacles>();
+            if (timeFill != null)
             {
-                temp.Reset();
+                timeFill.Reset();
             }
         }
 
@@ -208,7 +206,7 @@ public class BlockController : MonoBehaviour
                 {
                     bonusCircle.remainingLife++;
                     bonusCircle.partCount++;
-                    if (bonusCircle.transform.GetChild(i).transform.childCount > 0)
+                    if (bonusCircle.transform.GetChild(i).childCount > 0)
                     {
                         if (GameManager.instance.getBonusStageInfo().diamondIndexes.Contains(i))
                         {
@@ -253,7 +251,7 @@ public class BlockController : MonoBehaviour
         {
             if (!GameManager.instance.isInBonusMode())
             {
-                StageInfo temp = GameManager.instance.getCurrentLevelInfo().stages[currentStation - 1];
+                StageInfo stageInfo = GameManager.instance.getCurrentLevelInfo().stages[currentStation - 1];
 
                 outerCircle.gameObject.SetActive(false);
                 if (SettingsManager.instance != null)
@@ -277,21 +275,21 @@ public class BlockController : MonoBehaviour
                 innerCircle.remainingLife = 0;
                 innerCircle.partCount = 0;
 
-                innerCircle.setStangeInfo(temp);
-                outerCircle.setStangeInfo(temp);
+                innerCircle.setStageInfo(stageInfo);
+                outerCircle.setStageInfo(stageInfo);
 
                 for (int i = 0; i < innerCircle.transform.childCount; i++)
                 {
                     if (i >= 36) break;
                     // A segment listed in innerCircle_blockToBeClosedIndexes stays hidden and adds
                     // no life. Only open segments count toward remainingLife and partCount.
-                    bool temp1 = !temp.innerCircle_blockToBeClosedIndexes.Contains(i);
-                    innerCircle.transform.GetChild(i).gameObject.SetActive(temp1);
+                    bool isOpen = !stageInfo.innerCircle_blockToBeClosedIndexes.Contains(i);
+                    innerCircle.transform.GetChild(i).gameObject.SetActive(isOpen);
                     // Equals here matches the exact name, whereas the bonus branch and
                     // refreshMaterials match any name containing "brokenParts".
                     if (!innerCircle.transform.GetChild(i).gameObject.name.Equals("brokenParts"))
                     {
-                        if (temp1)
+                        if (isOpen)
                         {
                             innerCircle.remainingLife++;
                             innerCircle.partCount++;
@@ -343,7 +341,7 @@ public class BlockController : MonoBehaviour
                 for (int i = 0; i < outerCircle.transform.childCount; i++)
                 {
                     outerCircle.transform.GetChild(i).gameObject.SetActive(false);
-                    if (temp.outerCircle_blockToBeOpenedIndexes.Contains(i))
+                    if (stageInfo.outerCircle_blockToBeOpenedIndexes.Contains(i))
                     {
                         outerCircle.transform.GetChild(i).GetComponent<MeshRenderer>().material = ColorManager.instance.getDisMaterial();
                         outerCircle.transform.GetChild(i).gameObject.SetActive(true);
@@ -361,10 +359,10 @@ public class BlockController : MonoBehaviour
                 innerCircle.setCw((currentStation % 2 == 0));
                 innerCircle.StopRotation();
 
-                outerCircle.setCw((temp.outerCircleSpeed > 0));
+                outerCircle.setCw((stageInfo.outerCircleSpeed > 0));
                 // A zero outer speed falls back to the inner speed. If no outer segment is open,
                 // the third argument is innerCirclePartCount, which is always 0 here.
-                outerCircle.StartRotation((temp.outerCircleSpeed != 0) ? temp.outerCircleSpeed : temp.innerCircleSpeed, temp.outerCircleMovementType,
+                outerCircle.StartRotation((stageInfo.outerCircleSpeed != 0) ? stageInfo.outerCircleSpeed : stageInfo.innerCircleSpeed, stageInfo.outerCircleMovementType,
                     openedOuterCirclePartCount != 0 ? outerCirclePartRotation/openedOuterCirclePartCount : innerCirclePartCount);
             }
         }
@@ -413,7 +411,7 @@ public class BlockController : MonoBehaviour
         Material current = ColorManager.instance.getIcMaterial();
         if (!innerCircle.isCw)
         {
-            if (GameManager.instance.getCurrentBlockController().innerCircle.transform.transform.childCount % 2 == 0)
+            if (GameManager.instance.getCurrentBlockController().innerCircle.transform.childCount % 2 == 0)
                 {
                     current = ColorManager.instance.getIc2Material();
                 }
@@ -421,7 +419,7 @@ public class BlockController : MonoBehaviour
         else
         {
             current = ColorManager.instance.getIc2Material();
-            if (GameManager.instance.getCurrentBlockController().innerCircle.transform.transform.childCount % 2 == 1)
+            if (GameManager.instance.getCurrentBlockController().innerCircle.transform.childCount % 2 == 1)
                 {
                     current = ColorManager.instance.getIcMaterial();
                 }
@@ -469,12 +467,12 @@ public class BlockController : MonoBehaviour
         {
             for (int i = 0; i < 36; i++)
             {
-                GameObject gameObject = Instantiate(goldGo);
+                GameObject gold = Instantiate(goldGo);
                 // The angle is set before parenting, so it is applied in world space and then kept
                 // relative to the new parent.
-                gameObject.transform.localEulerAngles = new Vector3(0, 0, -10 * i);
-                gameObject.transform.SetParent(bonusCircle.transform.GetChild(i));
-                gameObject.SetActive(true);
+                gold.transform.localEulerAngles = new Vector3(0, 0, -10 * i);
+                gold.transform.SetParent(bonusCircle.transform.GetChild(i));
+                gold.SetActive(true);
             }
         }
     }

@@ -63,7 +63,7 @@ public class Blocks : MonoBehaviour
     /// Stage info and bonus info are kept exclusive, so setting one clears the other and resets the
     /// diamond count.
     /// </summary>
-    public void setStangeInfo(StageInfo stageInfo)
+    public void setStageInfo(StageInfo stageInfo)
     {
         destroyedDiamondCount = 0;
         this.bonusStageInfo = null;
@@ -391,8 +391,6 @@ public class Blocks : MonoBehaviour
 
     IEnumerator startFanningThread()
     {
-        float normalLevelOnePartLocalScaleY=2.54f;
-        float mapLevelOnePartLocalScaleY = 2.49f;
         float bonusLevelOnePartLocalScaleY = 0.78f;
 
         // Bonus and map rings hide every child and then grow each one from a tenth of its final
@@ -406,23 +404,23 @@ public class Blocks : MonoBehaviour
 
             // The fan-in direction is picked at random: ascending when this is 0, descending when
             // it is 1.
-            int isRandom = UnityEngine.Random.Range(0, 2);
+            int fanOrder = UnityEngine.Random.Range(0, 2);
             // Map mode uses the first child's x scale as the final y scale. Bonus mode overrides
             // it with a fixed value.
-            float finalYScaleToUse= _transform.GetChild(0).transform.localScale.x;
+            float finalYScaleToUse= _transform.GetChild(0).localScale.x;
             if (GameManager.instance.isInBonusMode())
             {
                 finalYScaleToUse = bonusLevelOnePartLocalScaleY;
                 UiManager.instance.startBonusTextAnimation();
             }
-            if (isRandom == 0)
+            if (fanOrder == 0)
             {
               
                 for (int i = 0; i < partCount; i++)
                 {
                     Transform child = _transform.GetChild(i);
                     child.gameObject.SetActive(true);
-                    child.localScale =new Vector3(child.localScale.x,finalYScaleToUse/10, child.localScale.z); ;
+                    child.localScale =new Vector3(child.localScale.x,finalYScaleToUse/10, child.localScale.z);
                     // The loop index is copied so each completion callback sees its own child's
                     // index.
                     int childIndex = i;
@@ -431,7 +429,7 @@ public class Blocks : MonoBehaviour
                     child.DOScaleY(finalYScaleToUse*1.05f,scale_up_seconds).OnComplete(()=> {
                         child.DOScaleY(finalYScaleToUse,scale_down_seconds).OnComplete(()=> {
 
-                            child.localScale = new Vector3(child.localScale.x, finalYScaleToUse, child.localScale.z); ;
+                            child.localScale = new Vector3(child.localScale.x, finalYScaleToUse, child.localScale.z);
                             // Only the child fanned in last resumes rotation and changes the game
                             // state. It finishes last because each child starts one step later
                             // with the same tween length.
@@ -463,12 +461,12 @@ public class Blocks : MonoBehaviour
                 for (int i = partCount - 1; i >= 0; i--)
                 {
                     Transform child = _transform.GetChild(i);
-                    child.localScale = new Vector3(child.localScale.x, finalYScaleToUse / 10, child.localScale.z); ;
+                    child.localScale = new Vector3(child.localScale.x, finalYScaleToUse / 10, child.localScale.z);
                     child.gameObject.SetActive(true);
                     int childIndex = i;
                     child.DOScaleY(finalYScaleToUse*1.05f, scale_up_seconds).OnComplete(() => {
                         child.DOScaleY(finalYScaleToUse, scale_down_seconds).OnComplete(() => {
-                            child.localScale = new Vector3(child.localScale.x, finalYScaleToUse, child.localScale.z); ;
+                            child.localScale = new Vector3(child.localScale.x, finalYScaleToUse, child.localScale.z);
                             // In descending order, child 0 is the last one fanned in.
                             if (childIndex == 0)
                             {
@@ -496,8 +494,8 @@ public class Blocks : MonoBehaviour
                 child.gameObject.SetActive(false);
             }
 
-            int isRandom = UnityEngine.Random.Range(0, 2);
-            if (isRandom == 0)
+            int fanOrder = UnityEngine.Random.Range(0, 2);
+            if (fanOrder == 0)
             {
                 for (int i = 0; i < partCount; i++)
                 {

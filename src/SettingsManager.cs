@@ -291,7 +291,7 @@ public class SettingsManager : MonoBehaviour {
 		cameraInnerPanel.SetActive(useCustomCamera);
 		if(!useCustomCamera){
 			cameraPlayerZDistance = 0;
-			Player.instance.cameraContainer.transform.position = Player.instance.transform.position;
+			Player.instance.cameraContainer.position = Player.instance.transform.position;
 		}
 		else{
 			// Turning it on jumps to the camera tab so the fields fill with the current pose.
