@@ -175,7 +175,7 @@ public class AdManager : MonoBehaviour
         MoPubAndroid.LoadBannerPluginsForAdUnits(_bannerAdUnits);
         MoPubAndroid.LoadInterstitialPluginsForAdUnits(_interstitialAdUnits);
         MoPubAndroid.LoadRewardedVideoPluginsForAdUnits(_rewardedVideoAdUnits);
-        interstitialCooldown = 30f;
+        interstitialCooldown = defaultAdInterval;
     }
 
     private void SdkInitialized()

@@ -99,8 +99,8 @@ public class PerfectManager : MonoBehaviour
             // Clamped so idle time is not banked as negative charge.
             this.perfectTimer = Mathf.Max(this.perfectTimer, 0f);
             // Maps 0–2.2 s to 0–1, e.g. 1.1 s shows half full.
-            this.powerCircle.fillAmount = this.perfectTimer / 2.2f;
-            if (this.perfectTimer >= 2.2f)
+            this.powerCircle.fillAmount = this.perfectTimer / PERFECT_TIME;
+            if (this.perfectTimer >= PERFECT_TIME)
             {
                 // The timer stays full; perfectFinished or reset zeroes it after the mode ends.
                 this.isInPerfecMode = true;
@@ -112,7 +112,7 @@ public class PerfectManager : MonoBehaviour
 
     public bool canPlayerShoot()
     {
-        // Outside bonus mode shooting is allowed and the player can be killed; inside it the mode
+        // Outside perfect mode shooting is allowed and the player can be killed; inside it the mode
         // decides.
         if (!this.isInPerfecMode)
         {
@@ -143,7 +143,7 @@ public class PerfectManager : MonoBehaviour
     }   
 
     /// <summary>
-    /// Enters bonus mode directly, bypassing the meter.
+    /// Enters perfect mode directly, bypassing the meter.
     /// </summary>
     public void willBeRemovedPerfectButtonActivator()
     {

@@ -232,7 +232,7 @@ public class Player : MonoBehaviour {
 
                     // Ideal time of the next shot. Example: fired at _time 0.33 with ideal 0.3,
                     // the offset is 0.45 and the next cooldown is 0.07.
-                    lastPerfectShootTime += 0.1f;
+                    lastPerfectShootTime += TIME_INTERVAL_BETWEEN_TWO_BALLS;
 
                     Ball ball;
 
@@ -260,7 +260,7 @@ public class Player : MonoBehaviour {
                     }
                     // Shortens the next cooldown by the lag to catch up with the rhythm; it can go
                     // negative, which lets the next frame fire at once.
-                    remainingTimeForShoot = 0.1f - deltaTime;
+                    remainingTimeForShoot = TIME_INTERVAL_BETWEEN_TWO_BALLS - deltaTime;
 
                 }
             }
@@ -296,8 +296,8 @@ public class Player : MonoBehaviour {
             ball.transform.localScale = new Vector3 (0.1f, 0.1f, 0.1f);
             ball.gameObject.SetActive(true);
 
-            yield return new WaitForSeconds(0.1f);
-            remainingTime -= 0.1f;
+            yield return new WaitForSeconds(TIME_INTERVAL_BETWEEN_TWO_BALLS);
+            remainingTime -= TIME_INTERVAL_BETWEEN_TWO_BALLS;
         }
         isFirstTimeShoot = true;
         playIdleAnim();
