@@ -263,7 +263,7 @@ public class BlockController : MonoBehaviour
                 }
                 else
                 {
-                    if (Values.USE_CONVERING_OBSTACLE)
+                    if (Values.USE_COVERING_OBSTACLE)
                         outerCircle = outerCircleType1;
                     else
                         outerCircle = outerCircleType1;
