@@ -80,7 +80,7 @@ public class AdManager : MonoBehaviour
     {
         // Listen to all impression-related events
 
-        MoPubManager.OnSdkInitalizedEvent += OnSdkInitializedEvent;
+        MoPubManager.OnSdkInitializedEvent += OnSdkInitializedEvent;
         MoPubManager.OnConsentStatusChangedEvent += OnConsentStatusChangedEvent;
         MoPubManager.OnConsentDialogLoadedEvent += OnConsentDialogLoadedEvent;
         MoPubManager.OnConsentDialogFailedEvent += OnConsentDialogFailedEvent;
@@ -116,7 +116,7 @@ public class AdManager : MonoBehaviour
     void OnDisable()
     {
         // Remove event handlers when object is disabled / destroyed
-        MoPubManager.OnSdkInitalizedEvent -= OnSdkInitializedEvent;
+        MoPubManager.OnSdkInitializedEvent -= OnSdkInitializedEvent;
         MoPubManager.OnConsentStatusChangedEvent -= OnConsentStatusChangedEvent;
         MoPubManager.OnConsentDialogLoadedEvent -= OnConsentDialogLoadedEvent;
         MoPubManager.OnConsentDialogFailedEvent -= OnConsentDialogFailedEvent;

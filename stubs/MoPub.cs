@@ -2,7 +2,7 @@
 // (PresageLib.Presage), not the real SDKs: a plain stand-in with the members the game's ad manager
 // calls. No ads are fetched or shown; each call a person would notice prints one "[ads] ..." line on
 // stdout, and the SDK events are raised at once, inside the call:
-// - InitializeSdk raises OnSdkInitalizedEvent(adUnitId);
+// - InitializeSdk raises OnSdkInitializedEvent(adUnitId);
 // - RequestInterstitialAd raises OnInterstitialLoadedEvent; RequestRewardedVideo raises
 //   OnRewardedVideoLoadedEvent;
 // - ShowInterstitialAd raises shown, then dismissed;
@@ -62,7 +62,7 @@ public class MoPubBase
 /// <summary>Holds the SDK's static events.</summary>
 public class MoPubManager
 {
-    public static event Action<string> OnSdkInitalizedEvent;
+    public static event Action<string> OnSdkInitializedEvent;
     public static event Action<MoPubBase.Consent.Status, MoPubBase.Consent.Status, bool> OnConsentStatusChangedEvent;
     public static event Action OnConsentDialogLoadedEvent;
     public static event Action<string> OnConsentDialogFailedEvent;
@@ -93,7 +93,7 @@ public class MoPubManager
 
     internal static void RaiseSdkInitialized(string adUnitId)
     {
-        OnSdkInitalizedEvent?.Invoke(adUnitId);
+        OnSdkInitializedEvent?.Invoke(adUnitId);
     }
 
     internal static void RaiseConsentStatusChanged(MoPubBase.Consent.Status oldStatus, MoPubBase.Consent.Status newStatus, bool canCollectPersonalInfo)
@@ -154,7 +154,7 @@ public class MoPubManager
     /// <summary>Stand-in-only: drops every subscription (MoPubAndroid.Reset calls this).</summary>
     internal static void ClearSubscriptions()
     {
-        OnSdkInitalizedEvent = null;
+        OnSdkInitializedEvent = null;
         OnConsentStatusChangedEvent = null;
         OnConsentDialogLoadedEvent = null;
         OnConsentDialogFailedEvent = null;
