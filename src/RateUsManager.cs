@@ -1,14 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// Shows a rating popup at most once per session, on the first game over, unless the player has
-/// already answered.
+/// Shows a rating popup at most once per session, on the first showRateUs call, unless the
+/// player has already answered.
 /// </summary>
 public class RateUsManager : MonoBehaviour {
     public GameObject androidPopUp;
     private string androidUrl = string.Empty;
     private int GAME_OPEN_COUNT;
-    private int gameOverCount;
+    private int showRequestCount;
     public bool isInShow;
     public static RateUsManager instance;
 
@@ -21,7 +21,7 @@ public class RateUsManager : MonoBehaviour {
 
     private void Start()
     {
-        gameOverCount = 0;
+        showRequestCount = 0;
         // Counts app launches across sessions; it is written here but not read in this class.
         GAME_OPEN_COUNT = PlayerPrefs.GetInt("RATE_US_GAME_OPEN_COUNT", 0);
         GAME_OPEN_COUNT++;
@@ -30,9 +30,9 @@ public class RateUsManager : MonoBehaviour {
 
     public void showRateUs()
     {
-        gameOverCount++;
+        showRequestCount++;
         // Only the first call in a session can show it; the counter is not saved.
-        if (gameOverCount == 1)
+        if (showRequestCount == 1)
         {
             // Stored 1 means rated and -1 means declined; both suppress the popup for good, while
             // 0 shows it again next session.
