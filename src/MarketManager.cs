@@ -129,8 +129,7 @@ public class MarketManager : MonoBehaviour
 
         foreach (MarketItem item in marketItemsCharacters)
         {
-            bool isBuyable = item.controlBuyableState();
-            if (isBuyable)
+            if (item.controlBuyableState())
             {
                 marketButtonMarker.SetActive(true);
             }
@@ -138,8 +137,7 @@ public class MarketManager : MonoBehaviour
 
         foreach (MarketItem item in marketItemsRoads)
         {
-            bool isBuyable = item.controlBuyableState();
-            if (isBuyable)
+            if (item.controlBuyableState())
             {
                 marketButtonMarker.SetActive(true);
             }
