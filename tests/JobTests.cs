@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-/// <summary>One test per job of JOBS.md, each played through the example's scene and commands.</summary>
+/// <summary>One test per job of the game, each played through the example's scene and commands.</summary>
 public class JobTests : GameTest
 {
     static GameManager Game => GameManager.instance;
