@@ -8,7 +8,7 @@ public static class Values {
 	public static int  LevelGroupID           = -1;
 	public static bool BOOSTER_ACTIVE_STATUS  = false;
 	public static bool NoAds                  = false;
-	public static bool USE_COVERING_OBSTACLE = false;
+	public static bool USE_COVERING_OBSTACLE  = false;
 	public static bool LEAVE_BLOCKS_BROKEN    = false;
 	public static int  PLAYER_BULLET_INDEX    = 0;
 }
